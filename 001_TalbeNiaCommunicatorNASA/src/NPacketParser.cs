@@ -94,7 +94,7 @@ namespace TalbeNia.Communicator.NASA
         private void LoadProtocolRule()
         {
             XmlSchemaSet protocolSchemaSet = new XmlSchemaSet();
-            protocolSchemaSet.Add("urn:AirKitRuleSchema", Application.StartupPath + ".\\Projects\\RuleScript\\AirKitRuleSchema.xsd");
+            protocolSchemaSet.Add("urn:AirKitRuleSchema", Application.StartupPath + "\\Projects\\RuleScript\\AirKitRuleSchema.xsd");
 
             XmlReaderSettings protocolSchemaSettings = new XmlReaderSettings();
             protocolSchemaSettings.ProhibitDtd = false;
@@ -103,7 +103,7 @@ namespace TalbeNia.Communicator.NASA
             protocolSchemaSettings.ValidationType = ValidationType.Schema;
             protocolSchemaSettings.Schemas = protocolSchemaSet;
             protocolSchemaSettings.ValidationEventHandler += new ValidationEventHandler(Event_ValidationError);
-            byte[] b1 = GetBufferProtocolXml(Application.StartupPath + ".\\Projects\\RuleScript\\NASA.ptc");
+            byte[] b1 = GetBufferProtocolXml(Application.StartupPath + "\\Projects\\RuleScript\\NASA.ptc");
             Stream mss1 = new MemoryStream(b1);
             XmlReader protocolXmlReader = XmlReader.Create(mss1, protocolSchemaSettings);
 

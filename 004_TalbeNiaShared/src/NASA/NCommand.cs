@@ -1,5 +1,4 @@
 using System;
-using NASA.Algorithm;
 
 namespace TalbeNia.Shared.NASA
 {

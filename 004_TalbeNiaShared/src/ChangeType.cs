@@ -1,0 +1,10 @@
+namespace TalbeNia.Shared
+{
+    public enum ChangeType
+    {
+        Added,
+        Replaced,
+        Removed,
+        Cleared
+    }
+}
