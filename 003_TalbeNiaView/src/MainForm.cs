@@ -1,0 +1,34 @@
+using System;
+using System.Windows.Forms;
+
+namespace TalbeNia.View
+{
+    /// <summary>
+    /// The main window: its menu opens the service dialogs.
+    /// </summary>
+    public class MainForm : Form
+    {
+        private MenuStrip _menu;
+
+        public MainForm()
+        {
+            _menu = new MenuStrip();
+            ToolStripMenuItem settings = new ToolStripMenuItem("Settings");
+            settings.DropDownItems.Add("FSV Simple Setting", null, SimpleSetting_Click);
+            _menu.Items.Add(settings);
+
+            Controls.Add(_menu);
+            MainMenuStrip = _menu;
+            ClientSize = new System.Drawing.Size(480, 240);
+            Text = "TalbeNia";
+        }
+
+        private void SimpleSetting_Click(object sender, EventArgs e)
+        {
+            using (EHSSimpleSetting dialog = new EHSSimpleSetting())
+            {
+                dialog.ShowDialog(this);
+            }
+        }
+    }
+}
