@@ -16,6 +16,10 @@ namespace TalbeNia.View
             ToolStripMenuItem settings = new ToolStripMenuItem("Settings");
             settings.DropDownItems.Add("FSV Simple Setting", null, SimpleSetting_Click);
             _menu.Items.Add(settings);
+            ToolStripMenuItem upload = new ToolStripMenuItem("EHS Upload");
+            foreach (EHSEvents type in Enum.GetValues(typeof(EHSEvents)))
+                upload.DropDownItems.Add(type.ToString(), null, (sender, e) => Upload(type));
+            _menu.Items.Add(upload);
 
             Controls.Add(_menu);
             MainMenuStrip = _menu;
@@ -28,6 +32,15 @@ namespace TalbeNia.View
             using (EHSSimpleSetting dialog = new EHSSimpleSetting())
             {
                 dialog.ShowDialog(this);
+            }
+        }
+
+        private void Upload(EHSEvents type)
+        {
+            using (EHSUploadDialog dialog = new EHSUploadDialog(type))
+            {
+                dialog.ShowDialog(this);
+                MessageBox.Show(this, dialog.IsSuccess ? "The upload succeeded." : "The upload did not succeed.", "EHS Upload");
             }
         }
     }

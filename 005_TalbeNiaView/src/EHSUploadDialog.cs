@@ -209,8 +209,6 @@ namespace TalbeNia.View {
 
 				List<object> data = new List<object>();
 
-				int addValue = 0;
-
 				// Row 0 is skipped. Column 5 of each later row is taken in order, so the data list
 				// lines up with the order of gadget entities walked below.
 				for (int j = 1; j < book.Sheets[0].Rows.Count; j++)
@@ -218,6 +216,7 @@ namespace TalbeNia.View {
 
 
 				foreach (DeviceUnit device in selectedDevices) {
+					int addValue = 0;
 					NPacket npacket = NPacket.Create(device.Address, NPacketType.Set, NDataType.UnsignedNumericalValue);
 					// Find Form
 					foreach (GadgetFrame frame in ServiceManager.DisplayService.Frames) {

@@ -10,6 +10,7 @@ namespace TalbeNia.Service
         public static CommunicationService CommunicationService { get; private set; }
         public static DeviceUnitService DeviceUnitService { get; private set; }
         public static ControlLayerService ControlLayerService { get; private set; }
+        public static DisplayService DisplayService { get; private set; }
 
         public static void Initialize()
         {
@@ -20,6 +21,7 @@ namespace TalbeNia.Service
             CommunicationService = new CommunicationService();
             DeviceUnitService = new DeviceUnitService(CommunicationService.Parser);
             ControlLayerService = new ControlLayerService(DeviceUnitService);
+            DisplayService = new DisplayService(DeviceUnitService, ConfigService.CurrentMetric);
         }
     }
 }
