@@ -48,14 +48,8 @@ namespace TalbeNia.Shared
             {
                 case MeasureType.Temperature:
                     return "°C";
-                case MeasureType.Pressure:
-                    return "kgf/cm²";
-                case MeasureType.Percent:
-                    return "%";
                 case MeasureType.KiloWatt:
                     return "kW";
-                case MeasureType.JouleperGram:
-                    return "J/g";
                 default:
                     return string.Empty;
             }
