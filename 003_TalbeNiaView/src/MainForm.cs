@@ -1,5 +1,6 @@
 using System;
 using System.Windows.Forms;
+using TalbeNia.Service;
 
 namespace TalbeNia.View
 {
@@ -37,7 +38,22 @@ namespace TalbeNia.View
 
         private void Upload(EHSEvents type)
         {
-            using (EHSUploadDialog dialog = new EHSUploadDialog(type))
+            if (ServiceManager.ControlLayerService.SelectedControlUnit == null)
+            {
+                MessageBox.Show(this, "Please wait until find a indoor unit", "Warning", MessageBoxButtons.OK);
+                return;
+            }
+            EHSUploadDialog dialog;
+            try
+            {
+                dialog = new EHSUploadDialog(type);
+            }
+            catch (ArgumentOutOfRangeException)
+            {
+                MessageBox.Show(this, "No " + type + " unit was found on the selected control unit.", "EHS Upload");
+                return;
+            }
+            using (dialog)
             {
                 dialog.ShowDialog(this);
                 MessageBox.Show(this, dialog.IsSuccess ? "The upload succeeded." : "The upload did not succeed.", "EHS Upload");
