@@ -26,7 +26,7 @@ namespace TalbeNia.Communicator.NASA
         /// This is raised for each decoded value. Some values are raised from inside the Process
         /// methods before ParsePacket raises its collected list.
         /// </summary>
-        public event EventHandler<DataEntityEventArgs> EntityReceived;
+        public event EventHandler<DataEntityEventArgs> EntityReceived = delegate { };
         /// <summary>
         /// This is raised once per received packet not sent by this tool, before its messages are
         /// decoded.
@@ -70,7 +70,7 @@ namespace TalbeNia.Communicator.NASA
             {
                 // This detaches from the previous tokenizer so its packets stop reaching this
                 // parser.
-                if (_packetTokenizer != value && _packetTokenizer != null)
+                if (_packetTokenizer != null)
                     _packetTokenizer.PacketReceived -= new EventHandler<BytesReceiveEventArgs>(Event_PacketTokenizer_PacketReceived);
 
                 _packetTokenizer = value;
@@ -264,12 +264,12 @@ namespace TalbeNia.Communicator.NASA
             sb.Append(thisMessage.Structure[infoDigits[2]].ToString("X2"));
             sb.Append(thisMessage.Structure[infoDigits[3]].ToString("X2"));
             sb.Append(" ");
-            // A byte below 0x10 is printed as '*' followed by the integer read from its two-digit
-            // hex text, so 0x05 becomes "*5". From 0x10 up it is two hex digits.
+            // A byte below 0x10 is printed as '*' followed by its one hex digit, so 0x05 becomes
+            // "*5" and 0x0A "*A". From 0x10 up it is two hex digits.
             if (thisMessage.Structure[infoDigits[4]] < 16)
             {
                 string version = thisMessage.Structure[infoDigits[4]].ToString("X2");
-                string converstion = "*" + Convert.ToInt32(version);
+                string converstion = "*" + version.Substring(1);
                 sb.Append(converstion);
             }
             else
@@ -310,7 +310,7 @@ namespace TalbeNia.Communicator.NASA
             if (thisMessage.Structure[infoDigits[4]] < 16)
             {
                 string version = thisMessage.Structure[infoDigits[4]].ToString("X2");
-                string converstion = "*" + Convert.ToInt32(version);
+                string converstion = "*" + version.Substring(1);
                 sb.Append(converstion);
             }
             else
@@ -1060,7 +1060,6 @@ namespace TalbeNia.Communicator.NASA
                         {
                             resultEntities.Add(fsvEntity);
                         }
-                        resultEntities.Add(fsvEntity);
                     }
                     break;
 
@@ -1084,7 +1083,8 @@ namespace TalbeNia.Communicator.NASA
                 thisMessage.MsgValue = 0;
             }
 
-            entity.NumericValue = (double)thisMessage.MsgValue;
+            if (thisMessage.MsgValue != 65535)
+                entity.NumericValue = (double)thisMessage.MsgValue;
 
             if (element.GetAttribute("Signed", "") != string.Empty)
             {
@@ -1732,6 +1732,7 @@ namespace TalbeNia.Communicator.NASA
             {
                 string oper = logicalOperationElement.GetAttribute("Operator", "");
                 XPathNodeIterator operands = logicalOperationElement.SelectChildren(XPathNodeType.Element);
+                operandValues = null; addressValues = null; stringValues = null;
                 // The operand kind is found by a substring search in the markup, so one operand
                 // typed addressvariable or stringvariable decides the kind for the whole
                 // operation. Address is checked before string, and numeric is the fallback.

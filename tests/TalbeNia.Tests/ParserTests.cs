@@ -145,7 +145,9 @@ namespace TalbeNia.Tests
                 Frame(Outdoor, Hydro, new NMessageSet(0x0404, unchecked((int)0xFFEC0000))),
                 Frame(Outdoor, Hydro, new NMessageSet(0x0402, 0x2B)),
                 Frame(Outdoor, Hydro, new NMessageSet(0x8603, new byte[] { 0x02, 0x08, 0, 7, 9 })),
-                Frame(Outdoor, Hydro, new NMessageSet(0x8401, 0x24)));
+                Frame(Outdoor, Hydro, new NMessageSet(0x8401, 0x24)),
+                Frame(Outdoor, Hydro, new NMessageSet(0x0608, new byte[] { 0x91, 0x01, 0x47, 0x2A, 0x0A, 0x12, 0x34 })),
+                Frame(Outdoor, Hydro, new NMessageSet(0x0609, new byte[] { 0x92, 0x01, 0x23, 0x4A, 0x0F, 0x00, 0x01 })));
 
             Assert.Equal(-2.0, Find(received, "VAR_IN_COOL_MODE_LOWER").NumericValue);
             Assert.Equal("B", Find(received, "ENUM_IN_MCU_PORT").TextValue);
@@ -155,6 +157,9 @@ namespace TalbeNia.Tests
             Assert.Equal("OK", Find(received, "AutoCheck_PressureSensor").TextValue);
             Assert.Equal("NG", Find(received, "AutoCheck_RunComp1").TextValue);
             Assert.Equal("Undetermined", Find(received, "AutoCheck_SvcValve").TextValue);
+            // A version byte below 0x10 is printed as '*' and its hex digit.
+            Assert.Equal("DB91-01472A *A1234", Find(received, "STR_ad_dbcode_micom_main").TextValue);
+            Assert.Equal("DB92-04660A *F0001", Find(received, "STR_ad_dbcode_eeprom").TextValue);
         }
     }
 }
