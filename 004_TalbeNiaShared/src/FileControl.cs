@@ -97,13 +97,13 @@ namespace TalbeNia.Shared
                 if (strInLine.Contains("StartDateStamp"))
                 {
                     // The first line containing StartDateStamp decides the result. A line without
-                    // '=' makes splitResult[1] throw.
+                    // '=' gives false.
                     string[] splitResult = strInLine.Split('=');
                     // The pattern is not anchored, so text that only contains digits in the form
                     // dddd-dd-dd anywhere also matches.
                     string pattern = @"\d{4}-\d{2}-\d{2}";
                     sr.Close();
-                    if (Regex.IsMatch(splitResult[1], pattern))
+                    if (splitResult.Length > 1 && Regex.IsMatch(splitResult[1], pattern))
                         return true;
                     else
                         return false;

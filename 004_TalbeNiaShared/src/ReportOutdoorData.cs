@@ -113,9 +113,9 @@ namespace TalbeNia.Shared
             if (str.Contains(findStr))
             {
                 int index = str.IndexOf(findStr);
-                // The number is taken from the text right after the length of "DipSwitch_K",
-                // counted from the start of the key. For example, "DipSwitch_K12" gives 12.
-                index = findStr.Length;
+                // The number is taken from the text right after "DipSwitch_K", wherever it stands
+                // in the key. For example, "DipSwitch_K12" and "ODU_DipSwitch_K12" give 12.
+                index += findStr.Length;
                 protocolID = str.Substring(index);
 
                 return Convert.ToInt32(protocolID);

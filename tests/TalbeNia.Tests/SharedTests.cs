@@ -44,6 +44,8 @@ namespace TalbeNia.Tests
             byte[] write = temperature.MakeWriteData();
             Assert.Equal(new byte[] { 0x07, 0xEF, 0x01, 0xFF, 0xCE }, new[] { write[0], write[1], write[11], write[12], write[13] });
 
+            Assert.Equal(-5.0, new FsvInfo(new byte[] { 0x07, 0xEF, 1, 5, 1, 0xFF, 0xCE, 0x02, 0x58, 0x00, 0xE1, 0, 0 }).Min);
+
             FsvInfo tens = new FsvInfo(3052) { ChangeValue = 300 };
             Assert.Equal(30, tens.MakeWriteData()[13]);
         }
@@ -77,6 +79,7 @@ namespace TalbeNia.Tests
             Assert.Equal("EHS-16", FileControl.GetDVRModelKey(valid));
             Assert.False(FileControl.ValidDVRFile(TempFile(".txt", record)));
             Assert.False(FileControl.ValidDVRFile(TempFile(".ndvr", record.Replace("StartDateStamp=2026-12-14\n", ""))));
+            Assert.False(FileControl.ValidDVRFile(TempFile(".ndvr", record.Replace("StartDateStamp=", "StartDateStamp "))));
 
             Assert.True(FileControl.ValidDisplayFile(TempFile(".xml", "<DisplayRule xmlns=\"urn:DisplayRuleSchema\"></DisplayRule>")));
             Assert.False(FileControl.ValidDisplayFile(TempFile(".dat", "Q2lwaGVyIHRleHQgb2YgYSBydWxl")));
@@ -103,7 +106,8 @@ namespace TalbeNia.Tests
             ReportOutdoorData report = new ReportOutdoorData(0);
             report.SetReportData("DipSwitch_K7", "0");
             report.SetReportData("DipSwitch_K9", "0");
-            Assert.Equal("-7, 9, ", report.GetReportData("Switch"));
+            report.SetReportData("ODU_DipSwitch_K8", "0");
+            Assert.Equal("-7, 8, 9, ", report.GetReportData("Switch"));
             Assert.Equal("-", report.GetReportData("Unknown"));
 
             Assert.Equal(Color.LightSeaGreen, ColorContainer.GetColor(10, false));
@@ -130,6 +134,9 @@ namespace TalbeNia.Tests
       <Column NameWidth='80' ValueWidth='40'>
         <PairRow ProtocolID='FSV_2031'><Name>Water Law</Name></PairRow>
         <PairRow ProtocolID='VAR_IN_TEMP_WATER_TANK_F'><Name>Tank</Name></PairRow>
+      </Column>
+      <Column NameWidth='80' ValueWidth='40'>
+        <PairRow ProtocolID='VAR_IN_TEMP_WATER_IN_F'><Name>Tank</Name></PairRow>
       </Column>
     </PairTable>
   </Frame>
@@ -165,6 +172,8 @@ namespace TalbeNia.Tests
             Assert.Equal("VAR_IN_TEMP_WATER_TANK_F", ((GadgetEntity)table.DataSourceTable.Rows[0][2]).ProtocolID);
             Assert.Equal(17938, table.GadgetEntities[0].UserCommandInfo.TargetID);
             Assert.Null(table.GadgetEntities[1].UserCommandInfo);
+            Assert.Equal("Tank", table.DataSourceTable.Columns[3].Caption);
+            Assert.Equal("VAR_IN_TEMP_WATER_IN_F", ((GadgetEntity)table.DataSourceTable.Rows[0][3]).ProtocolID);
         }
 
         [Fact]
@@ -176,6 +185,10 @@ namespace TalbeNia.Tests
 
             foreach (GadgetFrame frame in frames)
                 frame.UpdateCondition(value);
+            // 0 lies outside EQUAL's bounds, and a dashboard code shorter than 11 characters matches nothing.
+            value.NumericValue = 0;
+            frames[0].UpdateCondition(value);
+            frames[2].UpdateCondition(new DataEntity { ID = "STR_ad_dbcode_micom_main", TextValue = "DB91" });
             Assert.Equal(new[] { false, false, false }, new[] { frames[0].Visible, frames[1].Visible, frames[2].Visible });
 
             value.NumericValue = 3;

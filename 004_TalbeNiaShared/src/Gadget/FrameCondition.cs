@@ -43,6 +43,7 @@ namespace TalbeNia.Shared.Gadget
             // and retrieve the data for evaluation
             XPathNodeIterator childElementIterator = condition.SelectChildren(XPathNodeType.Element);
             _range = new Range();
+            _range._Equal = Double.NaN;
             _value = new Value();
 
             foreach (XPathNavigator childElement in childElementIterator)
@@ -87,9 +88,9 @@ namespace TalbeNia.Shared.Gadget
                 if (data.TextValue != "N/A")
                 {
                     // The dashboard code compares only its first 11 characters with the Value
-                    // text, so TextValue must be at least 11 characters long. On a mismatch,
-                    // evaluation falls through to the numeric test.
-                    if (data.TextValue.Substring(0, 11) == _value._TextValue)
+                    // text; a shorter TextValue never matches. On a mismatch, evaluation falls
+                    // through to the numeric test.
+                    if (data.TextValue.Length >= 11 && data.TextValue.Substring(0, 11) == _value._TextValue)
                         return true;
                 }                
             }
@@ -101,8 +102,8 @@ namespace TalbeNia.Shared.Gadget
             }
 
             // && binds tighter than ||. The test passes inside [From, To] inclusive, or on an
-            // exact match with _Equal. _Equal stays 0 when no equal attribute is given, so a value
-            // of exactly 0 then passes too.
+            // exact match with _Equal. _Equal stays NaN when no equal attribute is given, so it
+            // then matches nothing.
             if (data.NumericValue >= _range._From
                 && data.NumericValue <= _range._To
                || _range._Equal == data.NumericValue)

@@ -116,9 +116,10 @@ namespace TalbeNia.Shared.Gadget
 
             foreach (ColumnInfo ci in _columnInfos)
             {
-                // Column names come from the header names. Two rows with the same header make
-                // DataColumnCollection.Add throw DuplicateNameException.
-                DataColumn columnData = new DataColumn(ci.Name, typeof(object));
+                // Column names come from the header names. A header that is already a column name
+                // gets a generated name and keeps the header as its caption.
+                DataColumn columnData = new DataColumn(_dataSourceTable.Columns.Contains(ci.Name) ? null : ci.Name, typeof(object));
+                columnData.Caption = ci.Name;
                 _dataSourceTable.Columns.Add(columnData);
             }
 

@@ -33,7 +33,7 @@ namespace TalbeNia.Shared.IO
 
             // With includeDate false, model "AB/C:1", tag "log" and extension "txt" at 09:05:07
             // give "09H-05M-07S-AB_C_1-log.txt".
-            return string.Format(prefixDate + infix + postfix + "-" + tag + "." + fileExtension);
+            return prefixDate + infix + postfix + "-" + tag + "." + fileExtension;
         }
 
         public static string GenerateRecordDirectory(string basePath, string model)

@@ -44,6 +44,9 @@ namespace TalbeNia.Shared.NASA
         }
         public FsvInfo(byte[] data)
         {
+            // The id is taken from the record itself, so that Parse accepts it.
+            if (data != null)
+                Id = (data[0] << 8) + data[1];
             Parse(data);
         }
         public FsvInfo(int id)
