@@ -281,11 +281,12 @@ namespace TalbeNia.View {
 									}
 								}
 								// Sends whatever the batch holds after each gadget, so fewer than
-								// 10 leftover entries still go out.
+								// 10 leftover entries still go out, then empties it for the next.
 								CrpResult finalResult = ServiceManager.CommunicationService.NSend(npacket);
 								if (finalResult.State != CrpState.Done) {
 									IsFail = true;
 								}
+								npacket.MessageSetList.Clear();
 							}
 						}
 					}

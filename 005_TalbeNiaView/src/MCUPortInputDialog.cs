@@ -19,9 +19,9 @@ namespace TalbeNia.View {
 		private void Initialize() {
 		}
 		private void _uiOKButton_Click(object sender, EventArgs e) {
-			// The dialog stays open only when both boxes are empty. If either has text, SetAddress
+			// The dialog stays open while either box is empty. When both have text, SetAddress
 			// becomes "id/port" and the result is OK.
-			if (this.cb_McuID.Text.Equals(string.Empty) && this.cb_McuPort.Text.Equals(string.Empty)) {
+			if (this.cb_McuID.Text.Equals(string.Empty) || this.cb_McuPort.Text.Equals(string.Empty)) {
 
 			} else {
 				this.SetAddress = this.cb_McuID.Text + "/" + this.cb_McuPort.Text;
