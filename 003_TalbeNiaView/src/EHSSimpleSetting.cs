@@ -19,6 +19,8 @@ namespace TalbeNia.View
         {
             InitializeComponent();
             lstofEHSDevice = ServiceManager.DeviceUnitService.FindDeviceUnits(NAddress.AddressClass.EHS);
+            // Units found after the form opens are added to the list too.
+            ServiceManager.DeviceUnitService.DeviceAdded += new EventHandler<DeviceAddedEventArgs>(DeviceUnitService_DeviceAdded);
             
             if (lstofEHSDevice.Count == 0)
             {
@@ -32,10 +34,6 @@ namespace TalbeNia.View
                     cmbbx_EHSDeviceUnits.Items.Add(GetComboBoxItem(du));
                     _foundIndoorUnits.Add(du.Address.Key, du);
                     du.EntityUpdated += new EventHandler<DataEntityEventArgs>(DeviceEntityUpdated);
-                    // This subscribes once per found unit, so with two units each added device is
-                    // handled twice; the key check in the handler keeps the list free of
-                    // duplicates.
-                    ServiceManager.DeviceUnitService.DeviceAdded += new EventHandler<DeviceAddedEventArgs>(DeviceUnitService_DeviceAdded);
                 }
                 // Selecting the first entry lets Read work without a manual pick; the combo box is
                 // only filled when a unit exists.
@@ -101,9 +99,9 @@ namespace TalbeNia.View
                     this.tb_ChangeValue.Text = "";
                     return;
                 }
-                // Floating-point remainder, so a step such as 0.1 can reject values that look like
-                // exact multiples.
-                if (changeValue % fsvInfo.Step != 0)
+                // The value is counted in steps, rounded to six places, so that exact multiples of
+                // a step such as 0.1 pass despite the floating-point error.
+                if (Math.Round(changeValue / fsvInfo.Step, 6) % 1 != 0)
                 {
                     MessageBox.Show("Please enter the value in step of " + fsvInfo.Step);
                     this.tb_ChangeValue.Text = "";
@@ -170,8 +168,10 @@ namespace TalbeNia.View
 
         private void DeviceUnitService_DeviceAdded(object sender, DeviceAddedEventArgs e)
         {
-            // Only EHS units on the channel of the selected control unit are added.
-            if (e.Device.Address.Class != NAddress.AddressClass.EHS || e.Device.Address.Channel !=  ServiceManager.ControlLayerService.SelectedControlUnit.Address.Channel)
+            // Only EHS units on the channel of the selected control unit are added; before a control
+            // unit is found, every EHS unit is, as in the constructor.
+            ControlUnit controlUnit = ServiceManager.ControlLayerService.SelectedControlUnit;
+            if (e.Device.Address.Class != NAddress.AddressClass.EHS || (controlUnit != null && e.Device.Address.Channel != controlUnit.Address.Channel))
                 return;
 
             if (!_foundIndoorUnits.ContainsKey(e.Device.Address.Key))
@@ -180,6 +180,16 @@ namespace TalbeNia.View
                 e.Device.EntityUpdated += new EventHandler<DataEntityEventArgs>(DeviceEntityUpdated);
                 cmbbx_EHSDeviceUnits.Items.Add(GetComboBoxItem(e.Device));
             }
+        }
+
+        protected override void OnFormClosed(FormClosedEventArgs e)
+        {
+            // The services outlive this form, so its handlers are taken off them; else a closed
+            // form would still take the replies meant for the next one.
+            ServiceManager.DeviceUnitService.DeviceAdded -= new EventHandler<DeviceAddedEventArgs>(DeviceUnitService_DeviceAdded);
+            foreach (DeviceUnit du in _foundIndoorUnits.Values)
+                du.EntityUpdated -= new EventHandler<DataEntityEventArgs>(DeviceEntityUpdated);
+            base.OnFormClosed(e);
         }
 
         private ComboboxItem GetComboBoxItem(DeviceUnit device)

@@ -32,6 +32,21 @@ namespace TalbeNia.Tests
             return (T)parent.Controls.Find(name, true).Single();
         }
 
+        /// <summary>
+        /// Closes each message box that a dialog shows, so that the test goes on.
+        /// </summary>
+        internal static System.Windows.Forms.Timer CloseMessageBoxes()
+        {
+            System.Windows.Forms.Timer closer = new System.Windows.Forms.Timer { Interval = 100 };
+            closer.Tick += (sender, e) =>
+            {
+                foreach (Form form in Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToList())
+                    form.Close();
+            };
+            closer.Start();
+            return closer;
+        }
+
         internal static HeatPumpStandIn StartProgram(int modelInformation, int hydroUnits)
         {
             HeatPumpStandIn standIn = new HeatPumpStandIn(0, modelInformation, hydroUnits);
@@ -48,6 +63,12 @@ namespace TalbeNia.Tests
         public void SimpleSettingReadsAndWritesAUnitsSetting()
         {
             HeatPumpStandIn standIn = StartProgram(121, 1);
+            // A dialog closed before leaves the next one its replies.
+            using (EHSSimpleSetting closed = new EHSSimpleSetting())
+            {
+                closed.Show();
+                closed.Close();
+            }
             using (EHSSimpleSetting dialog = new EHSSimpleSetting())
             {
                 dialog.Show();
@@ -68,11 +89,46 @@ namespace TalbeNia.Tests
                 Assert.Equal(225, standIn.Units[1].Fsv[2031].Value);
                 PumpUntil(() => current.Text == "22.5");
 
+                // A step of 0.1 takes its exact multiples.
+                standIn.Units[1].Fsv[2031].Step = 1;
+                Find<Button>(dialog, "btn_Read").PerformClick();
+                PumpUntil(() => Find<Label>(dialog, "lbl_Step").Text == "0.1");
+                Find<TextBox>(dialog, "tb_ChangeValue").Text = "21.3";
+                using (CloseMessageBoxes())
+                    Find<Button>(dialog, "btn_Write").PerformClick();
+                Assert.Equal(213, standIn.Units[1].Fsv[2031].Value);
+
                 Find<TextBox>(dialog, "tb_fsvID").Text = "1234";
                 Find<Button>(dialog, "btn_Read").PerformClick();
                 PumpUntil(() => used.Text == "Not Used");
             }
             standIn.Stop();
+        }
+
+        [Fact]
+        public void SimpleSettingListsUnitsFoundAfterItOpens()
+        {
+            TcpListener gateway = new TcpListener(IPAddress.Loopback, 0);
+            gateway.Start();
+            ServiceManager.Initialize();
+            ServiceManager.CommunicationService.Connect("localhost", ((IPEndPoint)gateway.LocalEndpoint).Port);
+            using (CloseMessageBoxes())
+            using (EHSSimpleSetting dialog = new EHSSimpleSetting())
+            using (TcpClient client = gateway.AcceptTcpClient())
+            {
+                dialog.Show();
+                // The EHS unit is heard before the outdoor unit, so no control unit is known yet.
+                foreach (NAddress unit in new[] { NAddress.Parse("20.00.01", true), NAddress.Parse("10.00.00", true) })
+                {
+                    byte[] frame = ParserTests.Frame(unit, unit, new NMessageSet(0x4001, 121));
+                    client.GetStream().Write(frame, 0, frame.Length);
+                }
+                ComboBox units = Find<ComboBox>(dialog, "cmbbx_EHSDeviceUnits");
+                PumpUntil(() => units.Items.Count == 1 && ServiceManager.ControlLayerService.SelectedControlUnit != null);
+                Assert.Equal("20.00.01", units.Items[0].ToString());
+            }
+            ServiceManager.CommunicationService.Disconnect();
+            gateway.Stop();
         }
 
         [Fact]
