@@ -103,12 +103,12 @@ namespace TalbeNia.Communicator.NASA
             protocolSchemaSettings.ValidationType = ValidationType.Schema;
             protocolSchemaSettings.Schemas = protocolSchemaSet;
             protocolSchemaSettings.ValidationEventHandler += new ValidationEventHandler(Event_ValidationError);
-            byte[] b1 = GetBufferProtocolXml(Application.StartupPath + "\\Projects\\RuleScript\\NASA.ptc");
-            Stream mss1 = new MemoryStream(b1);
-            XmlReader protocolXmlReader = XmlReader.Create(mss1, protocolSchemaSettings);
+            byte[] ruleBytes = GetBufferProtocolXml(Application.StartupPath + "\\Projects\\RuleScript\\NASA.ptc");
+            Stream ruleStream = new MemoryStream(ruleBytes);
+            XmlReader protocolXmlReader = XmlReader.Create(ruleStream, protocolSchemaSettings);
 
-            XPathDocument doc1 = new XPathDocument(protocolXmlReader);
-            XPathNavigator navigator = doc1.CreateNavigator();
+            XPathDocument ruleDocument = new XPathDocument(protocolXmlReader);
+            XPathNavigator navigator = ruleDocument.CreateNavigator();
             // The namespace manager is static, so every instance and the static helpers use the
             // one from the rule file loaded last.
             NPacketParser._namespaceManager = new XmlNamespaceManager(navigator.NameTable);
@@ -166,7 +166,6 @@ namespace TalbeNia.Communicator.NASA
 
             byte[] b = new byte[fs.Length];
             fs.Read(b, 0, b.Length);
-            string ddo = Encoding.UTF8.GetString(b);
             
                 fs.Close();
 
@@ -269,8 +268,8 @@ namespace TalbeNia.Communicator.NASA
             if (thisMessage.Structure[infoDigits[4]] < 16)
             {
                 string version = thisMessage.Structure[infoDigits[4]].ToString("X2");
-                string converstion = "*" + version.Substring(1);
-                sb.Append(converstion);
+                string conversion = "*" + version.Substring(1);
+                sb.Append(conversion);
             }
             else
             {
@@ -310,8 +309,8 @@ namespace TalbeNia.Communicator.NASA
             if (thisMessage.Structure[infoDigits[4]] < 16)
             {
                 string version = thisMessage.Structure[infoDigits[4]].ToString("X2");
-                string converstion = "*" + version.Substring(1);
-                sb.Append(converstion);
+                string conversion = "*" + version.Substring(1);
+                sb.Append(conversion);
             }
             else
             {
@@ -376,7 +375,7 @@ namespace TalbeNia.Communicator.NASA
                 entity.Unit = GetUnit(thisNavigator);
                 #endregion Fundamental Properies
 
-                bool conditionity = true;
+                bool conditionHolds = true;
 
                 List<DataEntity> resultEntities = new List<DataEntity>();
 
@@ -398,7 +397,7 @@ namespace TalbeNia.Communicator.NASA
                             resultEntities.Add(entity);
                             break;
                         case "Structure":
-                            ProcessStructureElemenet(thisMessage, thisNavigator, entity, subElement, resultEntities, timeStamp);
+                            ProcessStructureElement(thisMessage, thisNavigator, entity, subElement, resultEntities, timeStamp);
                             resultEntities.Add(entity);
                             break;
                         case "Condition":
@@ -408,15 +407,15 @@ namespace TalbeNia.Communicator.NASA
                             if (ProcessConditionElement(subElement, entity, thisMessage) == false)
                             {
                                 resultEntities.Clear();
-                                conditionity = false;
+                                conditionHolds = false;
                             }
                             break;
                         case "Range":
 
-                            if (conditionity == false)
+                            if (conditionHolds == false)
                                 break;
 
-                            processRangeElement(entity, subElement);
+                            ProcessRangeElement(entity, subElement);
                             resultEntities.Add(entity);
                             break;
 
@@ -450,7 +449,7 @@ namespace TalbeNia.Communicator.NASA
 
         }
 
-        private void processRangeElement(DataEntity entity, XPathNavigator element)
+        private void ProcessRangeElement(DataEntity entity, XPathNavigator element)
         {
             // Min and Max are integer attributes and the bounds are inclusive. An out-of-range
             // value keeps its number but shows "-" with no unit. NaN fails both tests and passes
@@ -462,7 +461,7 @@ namespace TalbeNia.Communicator.NASA
             }
         }
 
-        private void ProcessStructureElemenet(NMessageSet thisMessage, XPathNavigator thisNavigator, DataEntity entity, XPathNavigator thisElement, List<DataEntity> resultEntities, DateTime timeStamp)
+        private void ProcessStructureElement(NMessageSet thisMessage, XPathNavigator thisNavigator, DataEntity entity, XPathNavigator thisElement, List<DataEntity> resultEntities, DateTime timeStamp)
         {
             #region If.. else..
 
@@ -574,16 +573,16 @@ namespace TalbeNia.Communicator.NASA
                             int inFanType = thisMessage.Structure[2] & 0xf;
                             // The fan type is the low nibble of byte 2; it is also packed into the
                             // refrigerant id below.
-                            DataEntity inFanTpye = entity.Clone();
-                            inFanTpye.TimeStamp = timeStamp;
-                            inFanTpye.ID = "ENUM_in_fan_type";
-                            inFanTpye.NumericValue = inFanType;
-                            inFanTpye.TextValue = string.Empty;
-                            inFanTpye.Unit = MeasureType.Absolute;
-                            resultEntities.Add(inFanTpye);
+                            DataEntity inFanTypeEntity = entity.Clone();
+                            inFanTypeEntity.TimeStamp = timeStamp;
+                            inFanTypeEntity.ID = "ENUM_in_fan_type";
+                            inFanTypeEntity.NumericValue = inFanType;
+                            inFanTypeEntity.TextValue = string.Empty;
+                            inFanTypeEntity.Unit = MeasureType.Absolute;
+                            resultEntities.Add(inFanTypeEntity);
 
                             //IN_REF
-                            int inReferent = ((thisMessage.Structure[0] & 0xf) << 16) + (inFanType << 12) + ((thisMessage.Structure[5] & 0xf) << 8) + ((thisMessage.Structure[6] & 0xf0)) + inchassisSize;
+                            int inRefrigerant = ((thisMessage.Structure[0] & 0xf) << 16) + (inFanType << 12) + ((thisMessage.Structure[5] & 0xf) << 8) + ((thisMessage.Structure[6] & 0xf0)) + inchassisSize;
                           
 
                             // The refrigerant id is packed from several fields: byte 0's low
@@ -591,24 +590,24 @@ namespace TalbeNia.Communicator.NASA
                             // nibble in bits 8-11, byte 6's high nibble left in bits 4-7, and the
                             // chassis size in bits 0-3. Example: byte0 = 0x02, fan 3, byte5 =
                             // 0x15, byte6 = 0x6A and size 4 give 0x23564 = 144740.
-                            DataEntity inReferentEntity = entity.Clone();
-                            inReferentEntity.TimeStamp = timeStamp;
-                            inReferentEntity.ID = "VAR_in_refrigerant_id";
-                            inReferentEntity.NumericValue = inReferent;
-                            inReferentEntity.TextValue = string.Empty;
-                            inReferentEntity.Unit = MeasureType.Absolute;
-                            resultEntities.Add(inReferentEntity);
+                            DataEntity inRefrigerantEntity = entity.Clone();
+                            inRefrigerantEntity.TimeStamp = timeStamp;
+                            inRefrigerantEntity.ID = "VAR_in_refrigerant_id";
+                            inRefrigerantEntity.NumericValue = inRefrigerant;
+                            inRefrigerantEntity.TextValue = string.Empty;
+                            inRefrigerantEntity.Unit = MeasureType.Absolute;
+                            resultEntities.Add(inRefrigerantEntity);
 
                             //IN_OPERATION_TYPE
                             int inOperationType = thisMessage.Structure[8] >> 4;
                             // The operation type is the high nibble of byte 8.
-                            DataEntity OperationType = entity.Clone();
-                            OperationType.TimeStamp = timeStamp;
-                            OperationType.ID = "ENUM_IN_OPERATION_TYPE";
-                            OperationType.NumericValue = inOperationType;
-                            OperationType.TextValue = string.Empty;
-                            OperationType.Unit = MeasureType.Absolute;
-                            resultEntities.Add(OperationType);
+                            DataEntity operationTypeEntity = entity.Clone();
+                            operationTypeEntity.TimeStamp = timeStamp;
+                            operationTypeEntity.ID = "ENUM_IN_OPERATION_TYPE";
+                            operationTypeEntity.NumericValue = inOperationType;
+                            operationTypeEntity.TextValue = string.Empty;
+                            operationTypeEntity.Unit = MeasureType.Absolute;
+                            resultEntities.Add(operationTypeEntity);
 
 
                         }
@@ -958,7 +957,7 @@ namespace TalbeNia.Communicator.NASA
                         DataEntity entityEEV2Type = entity.Clone();
                         entityEEV2Type.TimeStamp = timeStamp;
                         entityEEV2Type.ID = "ENUM_OUT_EXIST_MAIN_EEV2";
-                        int eev2Type = (int)0;
+                        int eev2Type = 0;
                         entityEEV2Type.NumericValue = eev2Type;
                         resultEntities.Add(entityEEV2Type);
                     }
@@ -1044,8 +1043,8 @@ namespace TalbeNia.Communicator.NASA
 
                 case "STR_IN_FSV_TABLE_INFORMATION":
                     // The FSV number is big-endian in bytes 0-1, so 0x07 0xD1 is 2001.
-                    int tmpMsgNum = thisMessage.Structure[0] << 8 | thisMessage.Structure[1];
-                    FsvInfo newFsv = new FsvInfo(tmpMsgNum);
+                    int fsvId = thisMessage.Structure[0] << 8 | thisMessage.Structure[1];
+                    FsvInfo newFsv = new FsvInfo(fsvId);
                     newFsv.Parse(thisMessage.Structure);
                     entity.FsvInfo = newFsv;
 
@@ -1084,7 +1083,7 @@ namespace TalbeNia.Communicator.NASA
             }
 
             if (thisMessage.MsgValue != 65535)
-                entity.NumericValue = (double)thisMessage.MsgValue;
+                entity.NumericValue = thisMessage.MsgValue;
 
             if (element.GetAttribute("Signed", "") != string.Empty)
             {
@@ -1429,14 +1428,14 @@ namespace TalbeNia.Communicator.NASA
                 // The key is the scaled pressure in its default ToString form, so it must match
                 // how the mapping table writes its keys. This needs the rule file's MappingTable;
                 // without it the call throws and ParsePacket drops the message.
-                string newID = _mappingTable.GetValue("SaturatedPressTempMap", entity.NumericValue.ToString());
+                string saturatedText = _mappingTable.GetValue("SaturatedPressTempMap", entity.NumericValue.ToString());
 
-                double tempm;
+                double saturatedValue;
                 // The saturated temperature is raised only when the looked-up text parses as a
                 // number.
-                if (double.TryParse(newID, NumberStyles.Any, NumberFormatInfo.InvariantInfo, out tempm))
+                if (double.TryParse(saturatedText, NumberStyles.Any, NumberFormatInfo.InvariantInfo, out saturatedValue))
                 {
-                    saturatedTemp.NumericValue = tempm;
+                    saturatedTemp.NumericValue = saturatedValue;
 
 
                     saturatedTemp.NSenderAddress = entity.NSenderAddress;
@@ -1590,9 +1589,9 @@ namespace TalbeNia.Communicator.NASA
                 // without padding, so 0x0805 gives "8:5".
                 DataEntity newEntity = entity.Clone();
                 newEntity.ID = "ENUM_" + entity.ID;
-                double temp1 = (thisMessage.MsgValue & 0x0000FF00) >> 8;
-                double temp2 = (thisMessage.MsgValue & 0x000000FF);
-                newEntity.TextValue = temp1 + ":" + temp2;
+                double hour = (thisMessage.MsgValue & 0x0000FF00) >> 8;
+                double minute = (thisMessage.MsgValue & 0x000000FF);
+                newEntity.TextValue = hour + ":" + minute;
                 EntityReceived(this, new DataEntityEventArgs(newEntity));
             }
             else if (entity.ID == "VAR_IN_THERMOSTAT_OUTPUT_STATUS")
@@ -1721,14 +1720,13 @@ namespace TalbeNia.Communicator.NASA
         {
             bool retBool = true;
 
-            XPathNavigator logicalOperation = conditionElement.SelectSingleNode("./ns:LogicalOperation", NPacketParser._namespaceManager);
-            XPathNodeIterator logicalOperation1 = conditionElement.Select("./ns:LogicalOperation", NPacketParser._namespaceManager);
+            XPathNodeIterator logicalOperations = conditionElement.Select("./ns:LogicalOperation", NPacketParser._namespaceManager);
             bool validCondition = true;
             double[] operandValues = null;
             string[] addressValues = null;
             string[] stringValues = null;
-            bool sourcability = false;
-            foreach (XPathNavigator logicalOperationElement in logicalOperation1)
+            bool destinationMatched = false;
+            foreach (XPathNavigator logicalOperationElement in logicalOperations)
             {
                 string oper = logicalOperationElement.GetAttribute("Operator", "");
                 XPathNodeIterator operands = logicalOperationElement.SelectChildren(XPathNodeType.Element);
@@ -1820,19 +1818,19 @@ namespace TalbeNia.Communicator.NASA
                     {
                         // Only a first operand of "DA" is handled; it compares the packet's
                         // destination text with the second operand. The condition stays true
-                        // either way, and the match is kept in sourcability for replaceID.
+                        // either way, and the match is kept in destinationMatched for replaceID.
                         switch (addressValues[0])
                         {
                             case "DA":
                                 if (entity.NDestAddress.ToString() == addressValues[1])
                                 {
                                     validCondition = true;
-                                    sourcability = true;
+                                    destinationMatched = true;
                                 }
                                 else
                                 {
                                     validCondition = true;
-                                    sourcability = false;
+                                    destinationMatched = false;
                                 }
                                 break;
                             default:
@@ -1870,10 +1868,9 @@ namespace TalbeNia.Communicator.NASA
             {
                 // replaceID renames the entity only when the DA comparison matched; it returns
                 // true in both cases.
-                if (sourcability == true)
+                if (destinationMatched == true)
                 {
-                    string newID = action.Value;
-                    entity.ID = newID;
+                    entity.ID = action.Value;
                 }
                 retBool = true;
             }
@@ -1887,7 +1884,7 @@ namespace TalbeNia.Communicator.NASA
 
             // All Arithmatic children are applied in document order to one running value, so their
             // order in the rule file matters. Example: Division 10 then Add -40 turn 650 into 25.
-            double ret = System.Convert.ToDouble(value);
+            double ret = value;
             foreach (XPathNavigator navi in arithmaticElements)
             {
 
@@ -1954,15 +1951,15 @@ namespace TalbeNia.Communicator.NASA
             DataEntity entity = new DataEntity();
             // byteIndex picks one byte of MsgValue (0 is the lowest) and bitIndex a two-bit field
             // inside it. Example: MsgValue 0x24 gives 1 at bitIndex 2 and 2 at bitIndex 4.
-            int temp1 = (thisMessage.MsgValue & (0x000000FF << (byteIndex * 8))) >> (byteIndex * 8);
-            int temp2 = (temp1 & (0x00000003 << bitIndex)) >> bitIndex;
+            int checkByte = (thisMessage.MsgValue & (0x000000FF << (byteIndex * 8))) >> (byteIndex * 8);
+            int checkResult = (checkByte & (0x00000003 << bitIndex)) >> bitIndex;
             entity.ID = id;
-            entity.NumericValue = temp2;
+            entity.NumericValue = checkResult;
             entity.NSenderAddress = senderAddress;
             entity.NCommandPacket.PacketType = NPacketType.Response;
             entity.NDestAddress = NAddress.GetMyAddress();
             // Only 1 and 2 have fixed texts. Both 0 and 3 show the localized undetermined text.
-            switch (temp2)
+            switch (checkResult)
             {
                 case 1:
                     entity.TextValue = "OK";
@@ -2072,7 +2069,7 @@ namespace TalbeNia.Communicator.NASA
         private DataEntity ParseOutdoorBasicOption(int index, byte value, NAddress nAddress, DataEntity entity, List<DataEntity> resultEntities)
         {
             DataEntity dataEntity = entity.Clone();
-            dataEntity.NumericValue = (double)value;
+            dataEntity.NumericValue = value;
 
             switch (index)
             {
@@ -2322,59 +2319,59 @@ namespace TalbeNia.Communicator.NASA
                     break;
 
                 case 7:
-                    DataEntity cduEntity1 = entity.Clone();
+                    DataEntity cduSilenceEntity = entity.Clone();
                     // Position 7 also yields a CDU silence entity; for values 7 to 9 it gets short
                     // fixed texts instead of localized ones.
-                    cduEntity1.ID = "BoptID_CDU_Silence";
+                    cduSilenceEntity.ID = "BoptID_CDU_Silence";
                     dataEntity.ID = "BoptID_Silence";
                     switch (value)
                     {
                         case 0:
                             dataEntity.TextValue = "Basic";
-                            cduEntity1.TextValue = "Basic";
+                            cduSilenceEntity.TextValue = "Basic";
                             break;
                         case 1:
                             dataEntity.TextValue = LocalText.GetInstance().GetAppText("OutdoorTableSilence_Level1");
-                            cduEntity1.TextValue = LocalText.GetInstance().GetAppText("OutdoorTableSilence_Level1");
+                            cduSilenceEntity.TextValue = LocalText.GetInstance().GetAppText("OutdoorTableSilence_Level1");
                             break;
                         case 2:
                             dataEntity.TextValue = LocalText.GetInstance().GetAppText("OutdoorTableSilence_Level2");
-                            cduEntity1.TextValue = LocalText.GetInstance().GetAppText("OutdoorTableSilence_Level2");
+                            cduSilenceEntity.TextValue = LocalText.GetInstance().GetAppText("OutdoorTableSilence_Level2");
                             break;
                         case 3:
                             dataEntity.TextValue = LocalText.GetInstance().GetAppText("OutdoorTableSilence_Level3");
-                            cduEntity1.TextValue = LocalText.GetInstance().GetAppText("OutdoorTableSilence_Level3");
+                            cduSilenceEntity.TextValue = LocalText.GetInstance().GetAppText("OutdoorTableSilence_Level3");
                             break;
                         case 4:
                             dataEntity.TextValue = LocalText.GetInstance().GetAppText("OutdoorTableSilence_Level1_External");
-                            cduEntity1.TextValue = LocalText.GetInstance().GetAppText("OutdoorTableSilence_Level1_External");
+                            cduSilenceEntity.TextValue = LocalText.GetInstance().GetAppText("OutdoorTableSilence_Level1_External");
                             break;
                         case 5:
                             dataEntity.TextValue = LocalText.GetInstance().GetAppText("OutdoorTableSilence_Level2_External");
-                            cduEntity1.TextValue = LocalText.GetInstance().GetAppText("OutdoorTableSilence_Level2_External");
+                            cduSilenceEntity.TextValue = LocalText.GetInstance().GetAppText("OutdoorTableSilence_Level2_External");
                             break;
                         case 6:
                             dataEntity.TextValue = LocalText.GetInstance().GetAppText("OutdoorTableSilence_Level3_External");
-                            cduEntity1.TextValue = LocalText.GetInstance().GetAppText("OutdoorTableSilence_Level3_External");
+                            cduSilenceEntity.TextValue = LocalText.GetInstance().GetAppText("OutdoorTableSilence_Level3_External");
                             break;
                         case 7:
                             dataEntity.TextValue = LocalText.GetInstance().GetAppText("OutdoorTableSilence_Level1_All");
-                            cduEntity1.TextValue = "Level1/RTC";
+                            cduSilenceEntity.TextValue = "Level1/RTC";
                             break;
                         case 8:
                             dataEntity.TextValue = LocalText.GetInstance().GetAppText("OutdoorTableSilence_Level2_All");
-                            cduEntity1.TextValue = "Level2/RTC";
+                            cduSilenceEntity.TextValue = "Level2/RTC";
                             break;
                         case 9:
                             dataEntity.TextValue = LocalText.GetInstance().GetAppText("OutdoorTableSilence_Level3_All");
-                            cduEntity1.TextValue = "Level3/RTC";
+                            cduSilenceEntity.TextValue = "Level3/RTC";
                             break;
                         default:
                             dataEntity.TextValue = "Undefined";
-                            cduEntity1.TextValue = "Undefined";
+                            cduSilenceEntity.TextValue = "Undefined";
                             break;
                     }
-                    resultEntities.Add(cduEntity1);
+                    resultEntities.Add(cduSilenceEntity);
                     break;
 
                 case 8:
@@ -2734,30 +2731,30 @@ namespace TalbeNia.Communicator.NASA
                     }
                     break;
                 case 25:
-                    DataEntity cduEntity2 = entity.Clone();
+                    DataEntity cduEmergencyEntity = entity.Clone();
                     // Position 25 also yields a CDU entity with its own texts.
-                    cduEntity2.ID = "BoptID_CDU_EmergencyOperation";
+                    cduEmergencyEntity.ID = "BoptID_CDU_EmergencyOperation";
                     dataEntity.ID = "BoptID_EmergencyOperation";
                     switch (value)
                     {
                         case 0:
                             dataEntity.TextValue = "No Apply";
-                            cduEntity2.TextValue = "No Apply";
+                            cduEmergencyEntity.TextValue = "No Apply";
                             break;
                         case 1:
                             dataEntity.TextValue = "High humidity";
-                            cduEntity2.TextValue = "펌프배수";
+                            cduEmergencyEntity.TextValue = "펌프배수";
                             break;
                         case 2:
                             dataEntity.TextValue = "Low humidity";
-                            cduEntity2.TextValue = "자연배수";
+                            cduEmergencyEntity.TextValue = "자연배수";
                             break;
                         default:
                             dataEntity.TextValue = "Undefined";
-                            cduEntity2.TextValue = "Undefined";
+                            cduEmergencyEntity.TextValue = "Undefined";
                             break;
                     }
-                    resultEntities.Add(cduEntity2);
+                    resultEntities.Add(cduEmergencyEntity);
                     break;
                 case 26:
                     dataEntity.ID = "BoptID_BaseHeater";
@@ -2921,20 +2918,20 @@ namespace TalbeNia.Communicator.NASA
 
         private DataEntity ParseFSVtableInformation(byte[] structure, NAddress nAddress, DataEntity entity, List<DataEntity> resultEntities)
         {
-            int tmpMsgNum = structure[0] << 8 | structure[1];
+            int fsvId = structure[0] << 8 | structure[1];
 
             DataEntity dataEntity = entity.Clone();
             // Numbers from 1001 to 6999 are named FSV_n and all others COLD_CHAIN_OPTION_n. For
             // example, 2001 gives FSV_2001 and 40021 gives COLD_CHAIN_OPTION_40021.
-            dataEntity.FsvID = "COLD_CHAIN_OPTION_" + tmpMsgNum.ToString();
-            if (tmpMsgNum > 1000 && tmpMsgNum < 7000)
-                dataEntity.FsvID = "FSV_" + tmpMsgNum.ToString();
+            dataEntity.FsvID = "COLD_CHAIN_OPTION_" + fsvId.ToString();
+            if (fsvId > 1000 && fsvId < 7000)
+                dataEntity.FsvID = "FSV_" + fsvId.ToString();
 
             dataEntity.ID = dataEntity.FsvID;
             // Byte 3 is the step and byte 4 the data type. Min, max, current value and the used
             // flag come from the FsvInfo the caller parsed.
             dataEntity.FsvStepOfValue = structure[3];
-            dataEntity.FsvDataType = (FSVDataType)((int)structure[4]);
+            dataEntity.FsvDataType = (FSVDataType)structure[4];
             dataEntity.FsvMinValue = entity.FsvInfo.Min;
             dataEntity.FsvMaxValue = entity.FsvInfo.Max;
             dataEntity.FsvValue = entity.FsvInfo.CurrentValue;
@@ -2943,7 +2940,7 @@ namespace TalbeNia.Communicator.NASA
             // The text switch uses the current value truncated to int.
             int valueInt = (int)dataEntity.FsvValue;
 
-            switch (tmpMsgNum)
+            switch (fsvId)
             {
                 case 7:
                 case 8:
