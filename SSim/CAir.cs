@@ -130,13 +130,11 @@ namespace SSim
         {
             DB = db;
             WB = wb;
-            // The local RH shadows the field; it receives the computed humidity and is copied to
-            // this.RH afterwards.
-            double HR = 0, RH = 0;
+            double humidityRatio = 0, relativeHumidity = 0;
             // 101325 Pa is standard atmospheric pressure; DB and WB are passed by ref, so the call
             // may rewrite them.
-            CAirProp.humid(ref DB, ref WB, 101325, ref HR, ref RH);
-            this.RH = RH;
+            CAirProp.humid(ref DB, ref WB, 101325, ref humidityRatio, ref relativeHumidity);
+            this.RH = relativeHumidity;
         }
     }
 }
