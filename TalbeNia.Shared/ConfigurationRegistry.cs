@@ -24,7 +24,7 @@ namespace TalbeNia.Shared
             }
         }
 
-        public static void SetLocateRegistry(string keyPath, CultureInfo culture)
+        public static void SetLocaleRegistry(string keyPath, CultureInfo culture)
         {
             using (RegistryKey key = Registry.CurrentUser.CreateSubKey(keyPath))
             {

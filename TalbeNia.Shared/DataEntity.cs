@@ -133,7 +133,7 @@ namespace TalbeNia.Shared
             set { _unit = value; }
         }
 
-        public bool outOFRange
+        public bool OutOfRange
         {
             get { return _outOfRange; }
             set { _outOfRange = value; }
@@ -168,7 +168,7 @@ namespace TalbeNia.Shared
 
         /// <summary>
         /// The addresses go through their own Clone. NCommandPacket and FsvInfo are assigned
-        /// directly. The FSV fields and outOFRange are not copied and keep their defaults.
+        /// directly. The FSV fields and OutOfRange are not copied and keep their defaults.
         /// </summary>
         public DataEntity Clone()
         {
@@ -188,15 +188,15 @@ namespace TalbeNia.Shared
             return returnEntity;
         }
 
-        private string ConvertToString(double _numericValue)
+        private string ConvertToString(double value)
         {
-            if (double.IsNaN(_numericValue))
+            if (double.IsNaN(value))
             {
                 return "N/A";
             }
             // The value is rounded to at most one decimal and uses the current culture's
             // separator. For example, 23.46 gives "23.5" and 5 gives "5".
-            return _numericValue.ToString("0.#");
+            return value.ToString("0.#");
         }
     }
 }

@@ -48,8 +48,8 @@ namespace TalbeNia.Shared
 
             _supportCultureSymbols.Add("en");
 
-            string[] langfoldername = Directory.GetDirectories(AppDomain.CurrentDomain.BaseDirectory);
-            foreach (string path in langfoldername)
+            string[] languageFolders = Directory.GetDirectories(AppDomain.CurrentDomain.BaseDirectory);
+            foreach (string path in languageFolders)
             {
 
                 // The folder name is taken as a file name without extension, so a folder name
@@ -126,16 +126,16 @@ namespace TalbeNia.Shared
         }
 
         /// <summary>
-        /// For "C:\lang\Application-de.lang", tmp1 is "Application-de.lang". The part after the
-        /// first '-' is kept, minus the 5 characters of ".lang", which gives "de".
+        /// For "C:\lang\Application-de.lang", fileName is "Application-de.lang". The part after
+        /// the first '-' is kept, minus the 5 characters of ".lang", which gives "de".
         /// </summary>
         private string GetCultureKey(string thisPath)
         {
             int len = thisPath.Length - thisPath.LastIndexOf("\\");
-            string tmp1 = thisPath.Substring(thisPath.LastIndexOf("\\") + 1, len - 1);
-            int start = tmp1.IndexOf('-') + 1;
-            string tmp2 = tmp1.Substring(start, tmp1.Length - start - 5);
-            return tmp2;
+            string fileName = thisPath.Substring(thisPath.LastIndexOf("\\") + 1, len - 1);
+            int start = fileName.IndexOf('-') + 1;
+            string cultureKey = fileName.Substring(start, fileName.Length - start - 5);
+            return cultureKey;
         }
 
         /// <summary>
@@ -172,19 +172,19 @@ namespace TalbeNia.Shared
         /// </summary>
         public static void SetLanguageByCurrentOption()
         {
-            CultureInfo CurCulInfo = ConfigurationRegistry.GetLocaleRegistry("Software\\S-NET pro2\\Locale");
-            if (CurCulInfo == null)
+            CultureInfo currentCulture = ConfigurationRegistry.GetLocaleRegistry("Software\\S-NET pro2\\Locale");
+            if (currentCulture == null)
             {
-                CurCulInfo = Thread.CurrentThread.CurrentUICulture;
-                ConfigurationRegistry.SetLocateRegistry("Software\\S-NET pro2\\Locale", CurCulInfo);
-                Thread.CurrentThread.CurrentUICulture = CurCulInfo;
+                currentCulture = Thread.CurrentThread.CurrentUICulture;
+                ConfigurationRegistry.SetLocaleRegistry("Software\\S-NET pro2\\Locale", currentCulture);
+                Thread.CurrentThread.CurrentUICulture = currentCulture;
             }
             else
             {
-                Thread.CurrentThread.CurrentUICulture = CurCulInfo;
+                Thread.CurrentThread.CurrentUICulture = currentCulture;
             }
 
-            _currentCultureInfo = CurCulInfo;
+            _currentCultureInfo = currentCulture;
         }
     }
 }

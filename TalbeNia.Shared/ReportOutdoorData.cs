@@ -107,16 +107,15 @@ namespace TalbeNia.Shared
         private int ExtractSwitchNumber(string protocolID)
         {
             string findStr = "DipSwitch_K";
-            string str = protocolID;
             int number = -1;
 
-            if (str.Contains(findStr))
+            if (protocolID.Contains(findStr))
             {
-                int index = str.IndexOf(findStr);
+                int index = protocolID.IndexOf(findStr);
                 // The number is taken from the text right after "DipSwitch_K", wherever it stands
                 // in the key. For example, "DipSwitch_K12" and "ODU_DipSwitch_K12" give 12.
                 index += findStr.Length;
-                protocolID = str.Substring(index);
+                protocolID = protocolID.Substring(index);
 
                 return Convert.ToInt32(protocolID);
             }

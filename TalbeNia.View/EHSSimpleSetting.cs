@@ -215,7 +215,7 @@ namespace TalbeNia.View
             // current unit suffix.
             if (fsvInfo.Type == FSVDataType.Enum)
             {
-                str = fsvInfo.getValueString(fsvInfo.Min) + " ~ " + fsvInfo.getValueString(fsvInfo.Max);
+                str = fsvInfo.GetValueString(fsvInfo.Min) + " ~ " + fsvInfo.GetValueString(fsvInfo.Max);
             }
             else if (fsvInfo.Type == FSVDataType.Temperature)
             {

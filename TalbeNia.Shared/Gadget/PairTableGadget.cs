@@ -150,7 +150,7 @@ namespace TalbeNia.Shared.Gadget
                 if (columnIndex.Equals(0))
                 {
                     // Rows[0] must already exist, so AddDummyDataRow has to have run first.
-                    _dataSourceTable.Rows[0][columnIndex] = string.Format("{0:D2}", -1);
+                    _dataSourceTable.Rows[0][columnIndex] = string.Format("{0:D2}", validAddress);
                 }
                 else
                 {

@@ -66,7 +66,7 @@ namespace TalbeNia.Shared.NASA
         /// value gives an empty string. All other types use plain numbers, with one decimal only
         /// when Step has a fraction.
         /// </summary>
-        public string getValueString(double cValue)
+        public string GetValueString(double cValue)
         {
             string temp = "";
             if (Type == FSVDataType.DayOfWeek)
@@ -113,7 +113,7 @@ namespace TalbeNia.Shared.NASA
 
         public string GetCurrentValueString()
         {
-            return getValueString(CurrentValue);
+            return GetValueString(CurrentValue);
         }
         public bool IsDoubleType()
         {
@@ -229,7 +229,7 @@ namespace TalbeNia.Shared.NASA
             packet[0] = (byte)((Id >> 8) & 0xff);
             packet[1] = (byte)(Id & 0xff);
 
-            packet[11] = (byte)0x01;//command =  write
+            packet[11] = 0x01;//command =  write
 
             int val;
                 if (Type == FSVDataType.Temperature)
@@ -264,11 +264,11 @@ namespace TalbeNia.Shared.NASA
         {
             // The Int16 cast makes the top bit a sign bit, so values above 0x7FFF read as
             // negative.
-            return (double)((Int16)((d1 << 8) | (d2 & 0xFF)) * 0.1);
+            return (Int16)((d1 << 8) | (d2 & 0xFF)) * 0.1;
         }
         private static double ConvertDouble(byte d1, byte d2)
         {
-            return (double)((Int16)((d1 << 8) | (d2 & 0xFF)));
+            return (Int16)((d1 << 8) | (d2 & 0xFF));
         }
     }
 }

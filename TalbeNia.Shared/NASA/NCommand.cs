@@ -10,7 +10,7 @@ namespace TalbeNia.Shared.NASA
         // Member Variables
         #region "> Member Variables" 
         // Encoded Variables
-        private bool _PacketInformation = true;                 // Indicates packet Information field is in the packet. It is always 1.
+        private bool _packetInformation = true;                 // Indicates packet Information field is in the packet. It is always 1.
         private byte _protocolVersion = 2;                       // Indicates version of NASA Protocol. Current version is 2
         private byte _retryCount = 0;                           // Indicates current retry count. 
         private NPacketType _packetType;                        // Indicates packet type
@@ -25,8 +25,8 @@ namespace TalbeNia.Shared.NASA
         #region " > Properties"
         public bool PacketInformation
         {
-            get { return _PacketInformation; }
-            set { _PacketInformation = value; }
+            get { return _packetInformation; }
+            set { _packetInformation = value; }
         }
         public byte ProtocolVersion
         {
@@ -76,7 +76,7 @@ namespace TalbeNia.Shared.NASA
             // The first byte packs the information flag in bit 7, the version in bits 6–5 and the
             // retry count in bits 4–3. For example, with the flag set, version 2 and retry 1, the
             // byte is 0x80 + 0x40 + 0x08 = 0xC8.
-            Int16 pi = (Int16)(Convert.ToInt16(_PacketInformation) << 7);
+            Int16 pi = (Int16)(Convert.ToInt16(_packetInformation) << 7);
 
             // There are no masks, so a retry count above 3 or a version above 3 spills into the
             // neighbouring bits.
@@ -94,14 +94,14 @@ namespace TalbeNia.Shared.NASA
         {
             byte b = 0xC0;  // 1 for packet information, 10 for 2nd version, 0 for retry count
             byte mask = (byte)(Convert.ToByte(retryCount) << 3);
-            b |= (byte)mask;
+            b |= mask;
             
             packet.Write(b);
 
         }
         private static void EncodeSecondByte(NPacket packet, NPacketType pt, NDataType dt)
         {
-            byte b = (byte)((byte)((byte)pt << 4) | (byte)dt);
+            byte b = (byte)(((byte)pt << 4) | (byte)dt);
             packet.Write(b);
         }
         #endregion
@@ -112,16 +112,14 @@ namespace TalbeNia.Shared.NASA
         {
             NCommand command = new NCommand();
 
-            byte cmd_1st = packet[9];
-
             int packInfo = (packet[9] & 0x80) >> 7;
             if (packInfo == 1)
             {
-                command._PacketInformation = true;
+                command._packetInformation = true;
             }
             else
             {
-                command._PacketInformation = false;
+                command._packetInformation = false;
             }
 
             // These masks reverse the bit layout used by Encode.
@@ -139,7 +137,7 @@ namespace TalbeNia.Shared.NASA
         public override string ToString()
         {
             string data = "";
-            data += "PI: " + _PacketInformation.ToString();
+            data += "PI: " + _packetInformation.ToString();
             data += ", PV: " + _protocolVersion.ToString();
             data += ", RC: " + _retryCount.ToString();
             data += ", PT: " + _packetType.ToString();
