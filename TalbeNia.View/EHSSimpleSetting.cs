@@ -89,7 +89,7 @@ namespace TalbeNia.View
         private void btn_Write_Click(object sender, EventArgs e)
         {
             double changeValue;
-            if (double.TryParse(this.tb_ChangeValue.Text.ToString(), out changeValue))
+            if (double.TryParse(this.tb_ChangeValue.Text, out changeValue))
             {
                 // Relies on fsvInfo holding range and step from a reply; the bounds are inclusive.
                 if (changeValue < fsvInfo.Min || changeValue > fsvInfo.Max)
@@ -198,11 +198,11 @@ namespace TalbeNia.View
             string deviceInfo = device.Address.ToString();
             // Takes the two characters after the last dot and the two after the first dot; an
             // address string shorter than that throws here.
-            string tmpAddr = deviceInfo.Substring(deviceInfo.LastIndexOf(".") + 1, 2);
-            string eandAddr = deviceInfo.Substring(deviceInfo.IndexOf(".") + 1, 2);
+            string addressHex = deviceInfo.Substring(deviceInfo.LastIndexOf(".") + 1, 2);
+            string channelHex = deviceInfo.Substring(deviceInfo.IndexOf(".") + 1, 2);
             // Keeps the first three characters as they are and rebuilds the rest in decimal, e.g.
             // "20.1A.0B" gives "20.26.11".
-            deviceInfo = deviceInfo.Substring(0, 3) + ConvertToDecimal(eandAddr) + "." + ConvertToDecimal(tmpAddr);
+            deviceInfo = deviceInfo.Substring(0, 3) + ConvertToDecimal(channelHex) + "." + ConvertToDecimal(addressHex);
             item.Text = deviceInfo;
             item.Value = device;
             return item;

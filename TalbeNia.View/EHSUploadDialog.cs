@@ -160,7 +160,7 @@ namespace TalbeNia.View {
 		}
 		#endregion
 
-		#region Euvent Handler Methods
+		#region Event Handler Methods
 		private void btn_browse_Click(object sender, EventArgs e) {
 			OpenFileDialog fileSearch = new OpenFileDialog();
 			fileSearch.Filter = "All Files (*.*)|*.*";
@@ -200,8 +200,6 @@ namespace TalbeNia.View {
 					screenId = "ID_EHS_Mono_Split_FSV";
 				else if (this.EHSType == EHSEvents.ImportTdm)	// TDM(Variable) : 117	
 					screenId = "ID_EHS_TDM_PLUS_FSV";
-
-				XmlDocument xDoc = new XmlDocument();
 
 				C1.C1Excel.C1XLBook book = new C1.C1Excel.C1XLBook();
 				FileStream stream = new FileStream(this.FileName, FileMode.Open, FileAccess.Read);
@@ -244,10 +242,10 @@ namespace TalbeNia.View {
 
 									double scaledValue = changeValue * NPacketParser.GetScale(confirmPacket);
 
-									// Target 17938 is written one value at a time with a
+									// The FSV table message is written one value at a time with a
 									// MakeWriteData payload. Ids 1061–1064 and 6011 are sent as
 									// signed.
-									if (entity.UserCommandInfo.TargetID == 17938) {
+									if (entity.UserCommandInfo.TargetID == (int)EnumIdTable.STR_IN_FSV_TABLE_INFORMATION) {
 										FSVDataType type = FSVDataType.UnsignedInt16;
 
 										if (Id == 1061 || Id == 1062 || Id == 1063 || Id == 1064 || Id == 6011)
@@ -259,10 +257,10 @@ namespace TalbeNia.View {
 											type = FSVDataType.UnsignedInt16;
 										}
 
-										NPacket np = NPacket.Create(device.Address, NPacketType.Set, NDataType.UnsignedNumericalValue,17938, MakeWriteData(Id, type, changeValue ));
+										NPacket np = NPacket.Create(device.Address, NPacketType.Set, NDataType.UnsignedNumericalValue,(ushort)EnumIdTable.STR_IN_FSV_TABLE_INFORMATION, MakeWriteData(Id, type, changeValue ));
 										// Writing Data through CRP method
-										CrpResult result17938 = ServiceManager.CommunicationService.NSend(np);
-										if (result17938.State != CrpState.Done) {
+										CrpResult fsvResult = ServiceManager.CommunicationService.NSend(np);
+										if (fsvResult.State != CrpState.Done) {
 											IsFail = true;
 										}
 									} else {
@@ -342,7 +340,7 @@ namespace TalbeNia.View {
 				}
 				else
 				{
-					changedValue = (int)(changeValue);
+					changedValue = (int)changeValue;
 					bytes[12] = (byte)(changedValue >> 8 & 0xFF);
 					bytes[13] = (byte)(changedValue & 0xFF);
 				}
