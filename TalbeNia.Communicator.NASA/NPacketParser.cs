@@ -1485,33 +1485,33 @@ namespace TalbeNia.Communicator.NASA
 
             else if (entity.ID == "LVAR_AD_INSTALL_LEVEL_COOL_MODE_UPPER")
             {
-                DataEntity cooModeUpperEntity = entity.Clone();
-                cooModeUpperEntity.TimeStamp = timeStamp;
-                cooModeUpperEntity.ID = "VAR_IN_COOL_MODE_UPPER";
+                DataEntity coolModeUpperEntity = entity.Clone();
+                coolModeUpperEntity.TimeStamp = timeStamp;
+                coolModeUpperEntity.ID = "VAR_IN_COOL_MODE_UPPER";
                 // The upper 16 bits are taken unsigned in tenths, so 0x00FA gives 25.0. Only the
                 // LOWER variants apply a sign step.
-                cooModeUpperEntity.NumericValue = ((thisMessage.MsgValue & 0xFFFF0000) >> 16) / 10D;
-                cooModeUpperEntity.Unit = MeasureType.Temperature;
-                EntityReceived(this, new DataEntityEventArgs(cooModeUpperEntity));
+                coolModeUpperEntity.NumericValue = ((thisMessage.MsgValue & 0xFFFF0000) >> 16) / 10D;
+                coolModeUpperEntity.Unit = MeasureType.Temperature;
+                EntityReceived(this, new DataEntityEventArgs(coolModeUpperEntity));
             }
 
             else if (entity.ID == "LVAR_AD_INSTALL_LEVEL_COOL_MODE_LOWER")
             {
-                DataEntity cooModeLowerEntity = entity.Clone();
+                DataEntity coolModeLowerEntity = entity.Clone();
 
-                cooModeLowerEntity.TimeStamp = timeStamp;
-                cooModeLowerEntity.ID = "VAR_IN_COOL_MODE_LOWER";
+                coolModeLowerEntity.TimeStamp = timeStamp;
+                coolModeLowerEntity.ID = "VAR_IN_COOL_MODE_LOWER";
 
                 // The upper 16 bits are a signed value in tenths: 0xFFEC is 65516, minus 65536
                 // gives -20, shown as -2.0.
-                cooModeLowerEntity.NumericValue = (thisMessage.MsgValue & 0xFFFF0000) >> 16;
-                if (cooModeLowerEntity.NumericValue > 32767D)
+                coolModeLowerEntity.NumericValue = (thisMessage.MsgValue & 0xFFFF0000) >> 16;
+                if (coolModeLowerEntity.NumericValue > 32767D)
                 {
-                    cooModeLowerEntity.NumericValue = cooModeLowerEntity.NumericValue - 65535D - 1;
+                    coolModeLowerEntity.NumericValue = coolModeLowerEntity.NumericValue - 65535D - 1;
                 }
-                cooModeLowerEntity.NumericValue /= 10D;
-                cooModeLowerEntity.Unit = MeasureType.Temperature;
-                EntityReceived(this, new DataEntityEventArgs(cooModeLowerEntity));
+                coolModeLowerEntity.NumericValue /= 10D;
+                coolModeLowerEntity.Unit = MeasureType.Temperature;
+                EntityReceived(this, new DataEntityEventArgs(coolModeLowerEntity));
             }
 
             else if (entity.ID == "LVAR_AD_INSTALL_LEVEL_HEAT_MODE_UPPER")
